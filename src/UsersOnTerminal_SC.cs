@@ -222,16 +222,15 @@ namespace TCP_Messages.ServerToClientMessages {
                         _objFace.templateData = new byte[45000];
                     }
                 }
-                // When tmpData is empty and bytes exist, the unpadded raw bytes replace the
-                // 45000-byte buffer set above, even for string-mode devices. The result then may
-                // not match the struct's fixed field size.
+                // When tmpData is empty and bytes exist, the raw bytes, padded to 45000, replace
+                // the buffer set above, even for string-mode devices.
                 if (x["tmpData"].ToString().Length > 0)
                 {
 
                 }
                 else if (x["tmpDataBytes"] != null && x["tmpDataBytes"] != DBNull.Value)
                 {
-                    _objFace.templateData = (byte[])x["tmpDataBytes"];
+                    _objFace.templateData = AddBytes((byte[])x["tmpDataBytes"], 45000);
                 }
                 _objFace.templateLength = Convert.ToInt32(x["tmpLength"]);
                 faceArray[i] = _objFace;

@@ -222,5 +222,17 @@ namespace TCP_Messages.Tests
             Assert.Equal("FACE-TPL", decoded.Faces.Rows[0]["tmpData"]);
             Assert.Equal(8, decoded.Faces.Rows[0]["tmpLength"]);
         }
+
+        [Fact]
+        public void UsersOnTerminalFaceStoredOnlyAsBytes()
+        {
+            DataTable fingers = AccessUtils.AccessUtils.GenerateFingerTable();
+            fingers.Rows.Add(1, "", 3, new byte[] { 9, 8, 7 });
+            DataTable faces = FacesTable();
+            faces.Rows.Add(50, "", 4, new byte[] { 1, 2, 3, 4 });
+            DataRow face = RoundTripUser(fingers, faces, DeviceConnection.DevicesType.BXTFace).Faces.Rows[0];
+            Assert.Equal(50, face["faceId"]);
+            Assert.Equal(new byte[] { 1, 2, 3, 4 }, ((byte[])face["tmpDataBytes"]).Take(4));
+        }
     }
 }
