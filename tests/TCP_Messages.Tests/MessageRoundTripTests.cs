@@ -156,15 +156,15 @@ namespace TCP_Messages.Tests
             Assert.Equal("ACCESS", decoded.EventType);
         }
 
-        private static DataTable FacesTable()
+        /// <summary>
+        /// Reaches the class's own protected GenerateFacesTable.
+        /// </summary>
+        private class FacesTableSource : UsersOnTerminal_SC
         {
-            DataTable faces = new DataTable();
-            faces.Columns.Add("faceId", typeof(int));
-            faces.Columns.Add("tmpData", typeof(string));
-            faces.Columns.Add("tmpLength", typeof(int));
-            faces.Columns.Add("tmpDataBytes", typeof(byte[]));
-            return faces;
+            public DataTable Make() { return GenerateFacesTable(); }
         }
+
+        private static DataTable FacesTable() { return new FacesTableSource().Make(); }
 
         private static UsersOnTerminal_SC RoundTripUser(DataTable fingers, DataTable faces, DeviceConnection.DevicesType devType)
         {
