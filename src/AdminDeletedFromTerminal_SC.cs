@@ -59,10 +59,16 @@ namespace TCP_Messages.ServerToClientMessages
         {
             int rawsize = System.Runtime.InteropServices.Marshal.SizeOf(unmanagedType);
             System.IntPtr buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(rawsize);
-            System.Runtime.InteropServices.Marshal.Copy(rawdatas, 0, buffer, rawsize);
-            UnmanagedAdminDeletedFromTerminal_SC retobj = (UnmanagedAdminDeletedFromTerminal_SC)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer, unmanagedType);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
-            return retobj;
+            try
+            {
+                System.Runtime.InteropServices.Marshal.Copy(rawdatas, 0, buffer, rawsize);
+                UnmanagedAdminDeletedFromTerminal_SC retobj = (UnmanagedAdminDeletedFromTerminal_SC)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer, unmanagedType);
+                return retobj;
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
+            }
         }
         /// <summary>
         /// Returns the structure's full marshaled size in bytes, or null if any marshaling step

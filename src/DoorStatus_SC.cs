@@ -42,10 +42,16 @@ namespace TCP_Messages.ServerToClientMessages
         {
             int rawsize = System.Runtime.InteropServices.Marshal.SizeOf(unmanagedType);
             IntPtr buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(rawsize);
-            System.Runtime.InteropServices.Marshal.Copy(rawdatas, 0, buffer, rawsize);
-            UnmanagedDoorStatus_SC retobj = (UnmanagedDoorStatus_SC)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer, unmanagedType);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
-            return retobj;
+            try
+            {
+                System.Runtime.InteropServices.Marshal.Copy(rawdatas, 0, buffer, rawsize);
+                UnmanagedDoorStatus_SC retobj = (UnmanagedDoorStatus_SC)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer, unmanagedType);
+                return retobj;
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
+            }
         }
 
         /// <summary>

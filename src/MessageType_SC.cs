@@ -41,10 +41,16 @@ namespace TCP_Messages.ServerToClientMessages {
         {
             Int32 rawsize = Marshal.SizeOf(unmanagedType);
             IntPtr buffer = Marshal.AllocHGlobal(rawsize);
-            Marshal.Copy(rawdatas, 0, buffer, rawsize);
-            UnmanagedMessagesTypes_SC retobj = (UnmanagedMessagesTypes_SC)Marshal.PtrToStructure(buffer, unmanagedType);
-            Marshal.FreeHGlobal(buffer);
-            return retobj;
+            try
+            {
+                Marshal.Copy(rawdatas, 0, buffer, rawsize);
+                UnmanagedMessagesTypes_SC retobj = (UnmanagedMessagesTypes_SC)Marshal.PtrToStructure(buffer, unmanagedType);
+                return retobj;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
         }
     }
 

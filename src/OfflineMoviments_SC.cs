@@ -57,10 +57,16 @@ namespace TCP_Messages.ServerToClientMessages {
         {
             Int32 rawsize = Marshal.SizeOf(unmanagedType);
             IntPtr buffer = Marshal.AllocHGlobal(rawsize);
-            Marshal.Copy(rawdatas, 0, buffer, rawsize);
-            UnmanagedOfflineMoviments_SC retobj = (UnmanagedOfflineMoviments_SC)Marshal.PtrToStructure(buffer, unmanagedType);
-            Marshal.FreeHGlobal(buffer);
-            return retobj;
+            try
+            {
+                Marshal.Copy(rawdatas, 0, buffer, rawsize);
+                UnmanagedOfflineMoviments_SC retobj = (UnmanagedOfflineMoviments_SC)Marshal.PtrToStructure(buffer, unmanagedType);
+                return retobj;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
         }
 
         /// <summary>

@@ -39,10 +39,16 @@ namespace TCP_Messages.ServerToClientMessages
         {
             int rawsize = System.Runtime.InteropServices.Marshal.SizeOf(unmanagedType);
             System.IntPtr buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(rawsize);
-            System.Runtime.InteropServices.Marshal.Copy(rawdatas, 0, buffer, rawsize);
-            UnmanagedReadCardInTerminal_SC retobj = (UnmanagedReadCardInTerminal_SC)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer, unmanagedType);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
-            return retobj;
+            try
+            {
+                System.Runtime.InteropServices.Marshal.Copy(rawdatas, 0, buffer, rawsize);
+                UnmanagedReadCardInTerminal_SC retobj = (UnmanagedReadCardInTerminal_SC)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer, unmanagedType);
+                return retobj;
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
+            }
         }
         /// <summary>
         /// Returns null instead of throwing if marshaling fails.
@@ -53,11 +59,17 @@ namespace TCP_Messages.ServerToClientMessages
             {
                 System.Int32 rawsize = System.Runtime.InteropServices.Marshal.SizeOf(unmanagedObj);
                 System.IntPtr buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(rawsize);
-                System.Runtime.InteropServices.Marshal.StructureToPtr(unmanagedObj, buffer, false);
-                byte[] rawdatas = new byte[rawsize];
-                System.Runtime.InteropServices.Marshal.Copy(buffer, rawdatas, 0, rawsize);
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
-                return rawdatas;
+                try
+                {
+                    System.Runtime.InteropServices.Marshal.StructureToPtr(unmanagedObj, buffer, false);
+                    byte[] rawdatas = new byte[rawsize];
+                    System.Runtime.InteropServices.Marshal.Copy(buffer, rawdatas, 0, rawsize);
+                    return rawdatas;
+                }
+                finally
+                {
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
+                }
             }
             catch (System.Exception ex)
             {

@@ -49,10 +49,16 @@ namespace TCP_Messages.ServerToClientMessages
         {
             int rawsize = System.Runtime.InteropServices.Marshal.SizeOf(unmanagedType);
             System.IntPtr buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(rawsize);
-            System.Runtime.InteropServices.Marshal.Copy(rawdatas, 0, buffer, rawsize);
-            UnmanagedReadInfo_SC retobj = (UnmanagedReadInfo_SC)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer, unmanagedType);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
-            return retobj;
+            try
+            {
+                System.Runtime.InteropServices.Marshal.Copy(rawdatas, 0, buffer, rawsize);
+                UnmanagedReadInfo_SC retobj = (UnmanagedReadInfo_SC)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer, unmanagedType);
+                return retobj;
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
+            }
         }
         /// <summary>
         /// Returns null if marshaling throws.
@@ -63,11 +69,17 @@ namespace TCP_Messages.ServerToClientMessages
             {
                 System.Int32 rawsize = System.Runtime.InteropServices.Marshal.SizeOf(unmanagedObj);
                 System.IntPtr buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(rawsize);
-                System.Runtime.InteropServices.Marshal.StructureToPtr(unmanagedObj, buffer, false);
-                byte[] rawdatas = new byte[rawsize];
-                System.Runtime.InteropServices.Marshal.Copy(buffer, rawdatas, 0, rawsize);
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
-                return rawdatas;
+                try
+                {
+                    System.Runtime.InteropServices.Marshal.StructureToPtr(unmanagedObj, buffer, false);
+                    byte[] rawdatas = new byte[rawsize];
+                    System.Runtime.InteropServices.Marshal.Copy(buffer, rawdatas, 0, rawsize);
+                    return rawdatas;
+                }
+                finally
+                {
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
+                }
             }
             catch (System.Exception ex)
             {

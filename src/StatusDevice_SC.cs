@@ -49,11 +49,17 @@ namespace TCP_Messages.ServerToClientMessages
         {
             int rawsize = System.Runtime.InteropServices.Marshal.SizeOf(unmanagedType);
             System.IntPtr buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(rawsize);
-            System.Runtime.InteropServices.Marshal.Copy(rawdatas, 0, buffer, rawsize);
-            UnmanagedStatusDevice_SC retobj = new UnmanagedStatusDevice_SC();
-            retobj = (UnmanagedStatusDevice_SC)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer, unmanagedType);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
-            return retobj;
+            try
+            {
+                System.Runtime.InteropServices.Marshal.Copy(rawdatas, 0, buffer, rawsize);
+                UnmanagedStatusDevice_SC retobj = new UnmanagedStatusDevice_SC();
+                retobj = (UnmanagedStatusDevice_SC)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer, unmanagedType);
+                return retobj;
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
+            }
         }
 
         /// <summary>

@@ -70,12 +70,16 @@ namespace TCP_Messages.ServerToClientMessages {
         {
             Int32 rawsize = Marshal.SizeOf(unmanagedType);
             IntPtr buffer = Marshal.AllocHGlobal(rawsize);
-            Marshal.Copy(rawdatas, 0, buffer, rawsize);
-            UnmanagedUserDeletedFromTerminal_SC retobj = (UnmanagedUserDeletedFromTerminal_SC)Marshal.PtrToStructure(buffer, unmanagedType);
-            // The unmanaged buffer is freed only on the success path; an exception in Copy or
-            // PtrToStructure leaves it allocated.
-            Marshal.FreeHGlobal(buffer);
-            return retobj;
+            try
+            {
+                Marshal.Copy(rawdatas, 0, buffer, rawsize);
+                UnmanagedUserDeletedFromTerminal_SC retobj = (UnmanagedUserDeletedFromTerminal_SC)Marshal.PtrToStructure(buffer, unmanagedType);
+                return retobj;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
         }
 
         /// <summary>

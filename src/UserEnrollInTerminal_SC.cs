@@ -48,10 +48,16 @@ namespace TCP_Messages.ServerToClientMessages
         {
             Int32 rawsize = Marshal.SizeOf(unmanagedType);
             IntPtr buffer = Marshal.AllocHGlobal(rawsize);
-            Marshal.Copy(rawdatas, 0, buffer, rawsize);
-            UnmanagedUserEnrollInTerminal_SC retobj = (UnmanagedUserEnrollInTerminal_SC)Marshal.PtrToStructure(buffer, unmanagedType);
-            Marshal.FreeHGlobal(buffer);
-            return retobj;
+            try
+            {
+                Marshal.Copy(rawdatas, 0, buffer, rawsize);
+                UnmanagedUserEnrollInTerminal_SC retobj = (UnmanagedUserEnrollInTerminal_SC)Marshal.PtrToStructure(buffer, unmanagedType);
+                return retobj;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
         }
 
         /// <summary>
@@ -64,11 +70,17 @@ namespace TCP_Messages.ServerToClientMessages
             {
                 Int32 rawsize = Marshal.SizeOf(unmanagedObj);
                 IntPtr buffer = Marshal.AllocHGlobal(rawsize);
-                Marshal.StructureToPtr(unmanagedObj, buffer, false);
-                byte[] rawdatas = new byte[rawsize];
-                Marshal.Copy(buffer, rawdatas, 0, rawsize);
-                Marshal.FreeHGlobal(buffer);
-                return rawdatas;
+                try
+                {
+                    Marshal.StructureToPtr(unmanagedObj, buffer, false);
+                    byte[] rawdatas = new byte[rawsize];
+                    Marshal.Copy(buffer, rawdatas, 0, rawsize);
+                    return rawdatas;
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(buffer);
+                }
             }
             catch (Exception ex)
             {

@@ -61,10 +61,16 @@ namespace TCP_Messages.ServerToClientMessages {
         {
             Int32 rawsize = Marshal.SizeOf(unmanagedType);
             IntPtr buffer = Marshal.AllocHGlobal(rawsize);
-            Marshal.Copy(rawdatas, 0, buffer, rawsize);
-            UnmanagedUsersOnTerminal_SC retobj = (UnmanagedUsersOnTerminal_SC)Marshal.PtrToStructure(buffer, unmanagedType);
-            Marshal.FreeHGlobal(buffer);
-            return retobj;
+            try
+            {
+                Marshal.Copy(rawdatas, 0, buffer, rawsize);
+                UnmanagedUsersOnTerminal_SC retobj = (UnmanagedUsersOnTerminal_SC)Marshal.PtrToStructure(buffer, unmanagedType);
+                return retobj;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
         }
 
         private byte[] SerializeExact(UnmanagedUsersOnTerminal_SC unmanagedObj)
@@ -73,11 +79,17 @@ namespace TCP_Messages.ServerToClientMessages {
             {
                 Int32 rawsize = Marshal.SizeOf(unmanagedObj);
                 IntPtr buffer = Marshal.AllocHGlobal(rawsize);
-                Marshal.StructureToPtr(unmanagedObj, buffer, false);
-                byte[] rawdatas = new byte[rawsize];
-                Marshal.Copy(buffer, rawdatas, 0, rawsize);
-                Marshal.FreeHGlobal(buffer);
-                return rawdatas;
+                try
+                {
+                    Marshal.StructureToPtr(unmanagedObj, buffer, false);
+                    byte[] rawdatas = new byte[rawsize];
+                    Marshal.Copy(buffer, rawdatas, 0, rawsize);
+                    return rawdatas;
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(buffer);
+                }
             }
             catch
             {
