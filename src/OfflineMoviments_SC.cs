@@ -50,8 +50,7 @@ namespace TCP_Messages.ServerToClientMessages {
         #region Funciones Privadas
 
         /// <summary>
-        /// Copies exactly the struct's size; a short message throws, and the caller here swallows
-        /// it.
+        /// Copies exactly the struct's size; a short message throws.
         /// </summary>
         private UnmanagedOfflineMoviments_SC RawDeserialize(byte[] rawdatas, Type unmanagedType)
         {
@@ -138,8 +137,7 @@ namespace TCP_Messages.ServerToClientMessages {
 
 
         /// <summary>
-        /// Any decoding error is swallowed: the result is a new object with whatever fields were
-        /// set before the failure, and defaults for the rest.
+        /// Any decoding error, such as a packet shorter than the struct, reaches the caller.
         /// </summary>
         public OfflineMoviments_SC GetObjectFromBytes(byte[] message)
         {
@@ -168,7 +166,7 @@ namespace TCP_Messages.ServerToClientMessages {
                 _returnMessage._eventType = Encoding.Default.GetString(unmanaged.eventType);
                 _returnMessage._eventType = _returnMessage._eventType.Trim('\0');
             }
-            catch (Exception Ex) { }
+            catch (Exception Ex) { throw; }
 
             return _returnMessage;
         }

@@ -6,7 +6,7 @@ namespace TCP_Messages.Tests
 {
     /// <summary>
     /// The rules the byte layouts rest on: fixed field sizes, the info type, and what gives null or
-    /// an empty object.
+    /// an error.
     /// </summary>
     public class MessageRulesTests
     {
@@ -41,14 +41,10 @@ namespace TCP_Messages.Tests
         }
 
         [Fact]
-        public void OfflineMovimentsFromShortPacketGivesEmptyObject()
+        public void OfflineMovimentsFromShortPacketThrows()
         {
             byte[] packet = new OfflineMoviments_SC(7, 1, 1, "W", "D", true, "", "", "").GetByteListFromObject();
-            OfflineMoviments_SC decoded = new OfflineMoviments_SC().GetObjectFromBytes(packet.Take(20).ToArray());
-            Assert.Equal(0, decoded.EnrollNumber);
-            Assert.False(decoded.LastMoviment);
-            Assert.Null(decoded.WorkCode);
-            Assert.Null(decoded.Date);
+            Assert.ThrowsAny<System.ArgumentException>(() => new OfflineMoviments_SC().GetObjectFromBytes(packet.Take(20).ToArray()));
         }
 
         [Fact]
