@@ -111,14 +111,14 @@ namespace TCP_Messages.ServerToClientMessages
         /// </summary>
         public UserEnrollInTerminal_SC GetObjectFromBytes(byte[] message)
         {
-            UserEnrollInTerminal_SC _userDeletedFromTerminal = new UserEnrollInTerminal_SC();
+            UserEnrollInTerminal_SC _userEnrollInTerminal = new UserEnrollInTerminal_SC();
             UnmanagedUserEnrollInTerminal_SC unmanagedGenericMessage = new UnmanagedUserEnrollInTerminal_SC();
             unmanagedGenericMessage = RawDeserialize(message, unmanagedGenericMessage.GetType());
 
-            _userDeletedFromTerminal._messageType = (MessagesTypes_SC)unmanagedGenericMessage.messageType;
+            _userEnrollInTerminal._messageType = (MessagesTypes_SC)unmanagedGenericMessage.messageType;
 
-            _userDeletedFromTerminal._template = unmanagedGenericMessage.template;
-            return _userDeletedFromTerminal;
+            _userEnrollInTerminal._template = unmanagedGenericMessage.template;
+            return _userEnrollInTerminal;
         }
 
         #endregion
