@@ -110,7 +110,7 @@ namespace TCP_Messages.ServerToClientMessages
     {
         public int messageType;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 100)]
-        public byte[] number;
+        public byte[] info;
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1)]

@@ -113,9 +113,8 @@ namespace TCP_Messages.ServerToClientMessages
         {
             UnmanagedReadInfo_SC unmanagedMessage = new UnmanagedReadInfo_SC();
             unmanagedMessage.messageType = (int)_messageType;
-            // The info text goes into the structure's field named number and is limited to 100
-            // encoded bytes.
-            unmanagedMessage.number = getByteList(_info, 100);
+            // The info text is limited to 100 encoded bytes.
+            unmanagedMessage.info = getByteList(_info, 100);
 
             return SerializeExact(unmanagedMessage);
         }
@@ -133,7 +132,7 @@ namespace TCP_Messages.ServerToClientMessages
 
             msgTmp._messageType = (MessagesTypes_SC)unmanaged.messageType;
             // Trim removes the zero padding.
-            msgTmp._info = System.Text.Encoding.Default.GetString(unmanaged.number).Trim('\0');
+            msgTmp._info = System.Text.Encoding.Default.GetString(unmanaged.info).Trim('\0');
 
             return msgTmp;
         }
