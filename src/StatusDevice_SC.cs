@@ -42,8 +42,7 @@ namespace TCP_Messages.ServerToClientMessages
 		
         #region helper methods
         /// <summary>
-        /// Copies the first SizeOf(unmanagedType) bytes of rawdatas. The new structure created here
-        /// is replaced straight away by the PtrToStructure result.
+        /// Copies the first SizeOf(unmanagedType) bytes of rawdatas.
         /// </summary>
         private UnmanagedStatusDevice_SC RawDeserialize(byte[] rawdatas, System.Type unmanagedType)
         {
@@ -52,8 +51,7 @@ namespace TCP_Messages.ServerToClientMessages
             try
             {
                 System.Runtime.InteropServices.Marshal.Copy(rawdatas, 0, buffer, rawsize);
-                UnmanagedStatusDevice_SC retobj = new UnmanagedStatusDevice_SC();
-                retobj = (UnmanagedStatusDevice_SC)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer, unmanagedType);
+                UnmanagedStatusDevice_SC retobj = (UnmanagedStatusDevice_SC)System.Runtime.InteropServices.Marshal.PtrToStructure(buffer, unmanagedType);
                 return retobj;
             }
             finally
