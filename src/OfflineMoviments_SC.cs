@@ -143,30 +143,26 @@ namespace TCP_Messages.ServerToClientMessages {
         {
             OfflineMoviments_SC _returnMessage = new OfflineMoviments_SC();
 
-            try
-            {
-                UnmanagedOfflineMoviments_SC unmanaged = new UnmanagedOfflineMoviments_SC();
-                unmanaged = RawDeserialize(message, unmanaged.GetType());
+            UnmanagedOfflineMoviments_SC unmanaged = new UnmanagedOfflineMoviments_SC();
+            unmanaged = RawDeserialize(message, unmanaged.GetType());
 
-                _returnMessage._messageType = (MessagesTypes_SC)unmanaged.messageType;
-                _returnMessage._enrollNumber = unmanaged.enrollNumber;
-                _returnMessage._verifyMode = unmanaged.verifyMode;
-                _returnMessage._modeInOUT = unmanaged.modeInOUT;
-                _returnMessage._workCode = Encoding.Default.GetString(unmanaged.workCode);
-                // Each text field is trimmed of the zero padding from its fixed-size field.
-                _returnMessage._workCode = _returnMessage._workCode.Trim('\0');
-                _returnMessage._date = Encoding.Default.GetString(unmanaged.date);
-                _returnMessage._date = _returnMessage._date.Trim('\0');
-                _returnMessage._lastMoviment = unmanaged.lastMoviment;
+            _returnMessage._messageType = (MessagesTypes_SC)unmanaged.messageType;
+            _returnMessage._enrollNumber = unmanaged.enrollNumber;
+            _returnMessage._verifyMode = unmanaged.verifyMode;
+            _returnMessage._modeInOUT = unmanaged.modeInOUT;
+            _returnMessage._workCode = Encoding.Default.GetString(unmanaged.workCode);
+            // Each text field is trimmed of the zero padding from its fixed-size field.
+            _returnMessage._workCode = _returnMessage._workCode.Trim('\0');
+            _returnMessage._date = Encoding.Default.GetString(unmanaged.date);
+            _returnMessage._date = _returnMessage._date.Trim('\0');
+            _returnMessage._lastMoviment = unmanaged.lastMoviment;
 
-                _returnMessage._doorID = Encoding.Default.GetString(unmanaged.doorID);
-                _returnMessage._doorID = _returnMessage._doorID.Trim('\0');
-                _returnMessage._tnaEvent = Encoding.Default.GetString(unmanaged.tnaEvent);
-                _returnMessage._tnaEvent = _returnMessage._tnaEvent.Trim('\0');
-                _returnMessage._eventType = Encoding.Default.GetString(unmanaged.eventType);
-                _returnMessage._eventType = _returnMessage._eventType.Trim('\0');
-            }
-            catch (Exception Ex) { throw; }
+            _returnMessage._doorID = Encoding.Default.GetString(unmanaged.doorID);
+            _returnMessage._doorID = _returnMessage._doorID.Trim('\0');
+            _returnMessage._tnaEvent = Encoding.Default.GetString(unmanaged.tnaEvent);
+            _returnMessage._tnaEvent = _returnMessage._tnaEvent.Trim('\0');
+            _returnMessage._eventType = Encoding.Default.GetString(unmanaged.eventType);
+            _returnMessage._eventType = _returnMessage._eventType.Trim('\0');
 
             return _returnMessage;
         }
